@@ -135,8 +135,8 @@ namespace VendingMachine
                                 return machine;
                             }
                         }
-                        // the machine can be opened if the player clicks directly to the machine on pc/mac
-                        else if (buttonName == "MouseRight")
+                        // the machine can be opened if the player clicks directly to the machine on pc/mac, or taps it on Android
+                        else if (buttonName == "MouseRight" || buttonName == "MouseLeft")
                         {
                             if (cursorx == machine.X && cursory - 1 == machine.Y)
                             {
