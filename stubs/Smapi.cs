@@ -100,9 +100,10 @@ namespace StardewModdingAPI
             Rectangle to = targetArea.Value;
             foreach (Layer layer in source.Layers)
             {
+                Tile[,] tiles = ((Map)Data).GetLayer(layer.Id).Tiles;
                 for (int x = 0; x < to.Width; x++)
                     for (int y = 0; y < to.Height; y++)
-                        ((Map)Data).GetLayer(layer.Id).Tiles[to.X + x, to.Y + y] = layer.Tiles[from.X + x, from.Y + y];
+                        tiles[to.X + x, to.Y + y] = layer.Tiles[from.X + x, from.Y + y];
             }
         }
     }
@@ -130,7 +131,7 @@ namespace StardewModdingAPI
 
         public void Log(string message, LogLevel level) => Console.WriteLine(message);
 
-        /// <summary>Reads a TMX map from the mod's folder, the host's: its layers and each tile's index (0 for none, else 1 up).</summary>
+        /// <summary>Reads a TMX map from the mod's folder (the host's): its layers and tiles; gid 0 is no tile.</summary>
         public T Load<T>(string key, ContentSource source)
         {
             Map map = new Map();
