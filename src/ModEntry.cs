@@ -32,15 +32,14 @@ namespace VendingMachine
             helper.Events.Display.MenuChanged += this.OnMenuChanged;
             helper.Events.GameLoop.UpdateTicking += this.GameLoop_UpdateTicking;
 
-            List<Machine> m = new List<Machine>();
-            m.Add(new Machine() { Map = "Maps/Town", X = 32, Y = 55, Type = "Pierre", Modifier = 1.1, Mapfile = "bin.tmx" });
-            m.Add(new Machine() { Map = "Maps/Forest", X = 91, Y = 16, Type = "Marnie", Modifier = 1.1, Mapfile = "geode.tmx" });
-            m.Add(new Machine() { Map = "Maps/Forest", X = 88, Y = 16, Type = "MarnieAnimal", Modifier = 1.1, Mapfile = "computer.tmx" });
-            m.Add(new Machine() { Map = "Maps/Town", X = 98, Y = 79, Type = "Clint", Modifier = 1.1, Mapfile = "bench.tmx" });
-            m.Add(new Machine() { Map = "Maps/Mountain", X = 8, Y = 24, Type = "Robin", Modifier = 1.1, Mapfile = "bench.tmx" });
-            m.Add(new Machine() { Map = "Maps/Town", X = 48, Y = 69, Type = "Gus", Modifier = 1.1, Mapfile = "recyclingmachine.tmx" });
-            m.Add(new Machine() { Map = "Maps/Beach", X = 36, Y = 33, Type = "Willy", Modifier = 1.1, Mapfile = "fridge.tmx" });
-            Machines = m;
+            Machines = new List<Machine>();
+            Machines.Add(new Machine() { Map = "Maps/Town", X = 32, Y = 55, Type = "Pierre", Modifier = 1.1, Mapfile = "bin.tmx" });
+            Machines.Add(new Machine() { Map = "Maps/Forest", X = 91, Y = 16, Type = "Marnie", Modifier = 1.1, Mapfile = "geode.tmx" });
+            Machines.Add(new Machine() { Map = "Maps/Forest", X = 88, Y = 16, Type = "MarnieAnimal", Modifier = 1.1, Mapfile = "computer.tmx" });
+            Machines.Add(new Machine() { Map = "Maps/Town", X = 98, Y = 79, Type = "Clint", Modifier = 1.1, Mapfile = "bench.tmx" });
+            Machines.Add(new Machine() { Map = "Maps/Mountain", X = 8, Y = 24, Type = "Robin", Modifier = 1.1, Mapfile = "bench.tmx" });
+            Machines.Add(new Machine() { Map = "Maps/Town", X = 48, Y = 69, Type = "Gus", Modifier = 1.1, Mapfile = "recyclingmachine.tmx" });
+            Machines.Add(new Machine() { Map = "Maps/Beach", X = 36, Y = 33, Type = "Willy", Modifier = 1.1, Mapfile = "fridge.tmx" });
             isMenuOpened = false;
         }
 
@@ -101,8 +100,7 @@ namespace VendingMachine
                 }
             }
 
-            string buttonname = e.Button.ToString();
-            Machine machine = CheckForMachine(buttonname);
+            Machine machine = CheckForMachine(e.Button.ToString());
             if (machine != null && !isMenuOpened)
             {
                 Helper.Input.Suppress(e.Button);
@@ -155,9 +153,8 @@ namespace VendingMachine
             {
                 // Vending machine Pierre
                 case "Pierre":
-                    SeedShop shop0 = new SeedShop();
                     Game1.activeClickableMenu = new ShopMenu(
-                        UpdateItemCosts(shop0.shopStock(), machine.Modifier),
+                        UpdateItemCosts(new SeedShop().shopStock(), machine.Modifier),
                         currency: 0, who: null, on_purchase: null, on_sell: null, context: null);
                     break;
                 // Vending machine Marnie
