@@ -194,8 +194,7 @@ namespace VendingMachine
 
                     foreach (StardewValley.Object current in animalPurchaseItems)
                     {
-                        double price = Convert.ToDouble(current.Price);
-                        current.Price = (int)Math.Round(price * machine.Modifier, 0);
+                        current.Price = (int)Math.Round(current.Price * machine.Modifier, 0);
                         animalsMenuItems.Add(current);
                     }
 
@@ -226,12 +225,9 @@ namespace VendingMachine
             Dictionary<ISalable, int[]> stock = new Dictionary<ISalable, int[]>();
             foreach (KeyValuePair<ISalable, int[]> current in sourceStock)
             {
-                ISalable salable = current.Key;
-                int[] arr2 = current.Value;
-                double cost = Convert.ToDouble(arr2[0]);
-                arr2[0] = (int)Math.Round(cost * modifier, 0);
+                current.Value[0] = (int)Math.Round(current.Value[0] * modifier, 0);
 
-                stock.Add(salable, arr2);
+                stock.Add(current.Key, current.Value);
             }
             return stock;
         }
