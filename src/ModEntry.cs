@@ -263,9 +263,8 @@ namespace VendingMachine
                 {
                     if (asset.AssetNameEquals(machine.Map))
                     {
-                        var ed = asset.AsMap();
                         Map source = Helper.Content.Load<Map>("assets/" + machine.Mapfile, ContentSource.ModFolder);
-                        ed.PatchMap(source, new Rectangle?(), new Rectangle?(new Rectangle(machine.X, machine.Y, 1, 2)));
+                        asset.AsMap().PatchMap(source, null, new Rectangle(machine.X, machine.Y, 1, 2));
                     }
                 }
             }
