@@ -128,7 +128,7 @@ namespace VendingMachine
                         // the machine can be opened if the player faces up and the controller's action button was pressed
                         if (buttonName == "ControllerA")
                         {
-                            if (current_player.getFacingDirection() == 0)
+                            if (current_player.getFacingDirection() == Game1.up)
                             {
                                 return machine;
                             }

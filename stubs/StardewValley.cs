@@ -8,6 +8,7 @@ namespace StardewValley
 {
     public static class Game1
     {
+        public const int up = 0;
         public static Farmer player;
         public static GameLocation currentLocation;
         public static IClickableMenu activeClickableMenu;
